@@ -1,0 +1,7 @@
+namespace Eldavel.Mobile.Shared.Forms.Interfaces
+{
+    public interface IKeyboardHelper
+    {
+        void HideKeyboard();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Eldavel.Mobile.Shared.Forms.Interfaces
+{
+    public interface IOrientation
+    {
+        void ForceToPortrait();
+    }
+}

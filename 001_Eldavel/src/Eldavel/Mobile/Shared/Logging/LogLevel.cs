@@ -1,0 +1,23 @@
+namespace Eldavel.Mobile.Shared.Logging
+{
+    public enum LogLevel
+    {
+        /// <summary>
+        /// Ordered from most to least verbose, with None (6) at the top, so a threshold comparison
+        /// with &gt;= works.
+        /// </summary>
+        Trace = 0,
+
+        Debug = 1,
+
+        Warn = 2,
+
+        Info = 3,
+
+        Error = 4,
+
+        Fatal = 5,
+
+        None = 6
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace IncidentManager.CustomClasses
+{
+    public class BorderLessEntry : Entry
+    {
+        public BorderLessEntry()
+        {
+        }
+    }
+}

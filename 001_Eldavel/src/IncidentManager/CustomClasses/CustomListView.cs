@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace IncidentManager.CustomClasses
+{
+    public class CustomListView : ViewCell
+    {
+        public CustomListView()
+        {
+
+        }
+    }
+}
