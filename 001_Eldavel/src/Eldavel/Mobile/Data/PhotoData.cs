@@ -29,11 +29,12 @@ namespace Eldavel.Mobile.Data
                 var photoId = PhotoCheckAvailability(photo.ImageFileName);
                 if (photoId != 0)
                 {
-                    // The found PhotoID is written into EntityID here, so the update targets the
-                    // existing row rather than adding a duplicate.
+                    // The found PhotoID is the key here, so the update targets the existing row
+                    // rather than adding a duplicate.
                     DataService.ExecuteUpdate(new EntityPhoto
                     {
-                        EntityID = photoId,
+                        PhotoID = photoId,
+                        EntityID = photo.EntityID,
                         ImageFileName = photo.ImageFileName,
                         ImageExtension = photo.ImageExtension,
                         Timestamp = photo.Timestamp,

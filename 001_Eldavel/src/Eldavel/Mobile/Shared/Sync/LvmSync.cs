@@ -156,8 +156,8 @@ namespace Eldavel.Mobile.Shared.Sync
             {
                 var currentTaskIdInt = Convert.ToInt32(currentTaskId);
                 // The open task is left out of the ids to remove. If it is not in the list,
-                // IndexOf returns -1.
-                taskIds.RemoveAt(Array.IndexOf(taskIds, currentTaskIdInt));
+                // IndexOf returns -1 and the ids stay as they are.
+                taskIds = taskIds.RemoveAt(Array.IndexOf(taskIds, currentTaskIdInt));
             }
 
             for (var i = 0; i < taskIds.Length; i++)

@@ -14,7 +14,7 @@ namespace Eldavel.Mobile.Shared.Api.IncidentManager
     /// Incident task calls against the API, plus a direct POST that fetches the rendered report
     /// page.
     /// </summary>
-    public class IMTaskServices : ISyncService<dynamic,dynamic>
+    public class IMTaskServices : ISyncService<object, object>
     {
         // Methods
         private const string WEBMETHOD_GETLATEST = "Task/IncidentManager/GetLatest";
@@ -24,7 +24,7 @@ namespace Eldavel.Mobile.Shared.Api.IncidentManager
         private const string WEB_REPORTJSONPARAM = "report={0}";
         private const string WEB_REPORTASSETAUDITORURL = "Pages/IncidentReporting/Index.aspx";
 
-        public async Task<ServiceResponse<dynamic>> GetLatestTasksAsync(string lastSyncDate, int[] taskIds)
+        public async Task<ServiceResponse<object>> GetLatestTasksAsync(string lastSyncDate, int[] taskIds)
         {
             FormUrlEncodedContent content = new FormUrlEncodedContent(new[]
             {

@@ -52,7 +52,7 @@ namespace Eldavel.Mobile.Shared.Forms.Components.AccordinView
 			ColumnSpacing = 0;
 
 			CreateStacklayout();
-			var headerShadow = new Image { Source = "HeaderShadow.png", InputTransparent = true, VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.FillAndExpand, Aspect = Aspect.Fill };
+			var headerShadow = new Xamarin.Forms.Image { Source = "HeaderShadow.png", InputTransparent = true, VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.FillAndExpand, Aspect = Aspect.Fill };
 			var scroll = new ScrollView { BackgroundColor = DefaultButtonBackgroundColor, Content = m_cellStackLayout, Orientation = ScrollOrientation.Vertical, VerticalOptions = LayoutOptions.FillAndExpand };
 			Children.Add(scroll, 0, 1);
 			if (header != null)

@@ -1,0 +1,6 @@
+namespace Eldavel.Mobile.Shared.Models.AssetAuditor
+{
+    public class DownloadAssetAuditorItems
+    {
+    }
+}
