@@ -40,6 +40,7 @@ namespace IncidentManager.Helpers
             builder.RegisterType<AlertPopupViewModel>().AsSelf();
             builder.RegisterType<SignaturePopupViewModel>().AsSelf();
             builder.RegisterType<PreviewPageViewModel>().AsSelf();
+            builder.RegisterType<EmployeeListViewModel>().AsSelf();
             var container = builder.Build();
             var csl = new AutofacServiceLocator(container);
             // Every later ServiceLocator.Current lookup depends on this line. Calling Initialize

@@ -88,9 +88,9 @@ namespace IncidentManager.Helpers
                 SyncService.Instance.SyncNotAllowed -= SyncNotAllowed;
                 SyncService.Instance.SyncConnectivityDrop -= ReadyToLogout;
                 Xamarin.Forms.DependencyService.Get<ILoading>().HideLoadingPage();
-                // Any outcome other than Completed, including a connectivity drop, blocks
+                // Any outcome other than UpToDate, including a connectivity drop, blocks
                 // sign-out.
-                if (SyncService.Instance.Status != SyncStatus.Completed)
+                if (SyncService.Instance.Status != SyncStatus.UpToDate)
                 {
                     await Alert.ShowAlertAsync("Warning", "There was a problem uploading your Task. All Tasks must be uploaded in order to Sign Out, please try again.", "OK");
                 }

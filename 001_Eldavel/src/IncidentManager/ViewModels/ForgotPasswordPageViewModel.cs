@@ -159,7 +159,7 @@ namespace IncidentManager.ViewModels
         {
             try
             {
-                if (SyncSettings.DeviceNetwork.GetNetworkState() == TNetwork.NONE)
+                if (SyncSettings.DeviceNetwork.GetNetworkState() == Eldavel.Mobile.Shared.Network.NetworkState.NoNetwork)
                 {
                     DependencyService.Get<INotification>().Alert("Cannot send password reminder at this time, please check internet connection", TSpan.TLong);
                     return;

@@ -290,12 +290,12 @@ namespace IncidentManager.ViewModels
 
                     // Address fields can be edited only while the incident is not Complete and no
                     // building is linked (a null or 0 BuildingID).
-                    IsFieldEnabled = ReportsPageViewModel.IncidentReporting.IncidentStatusID != (int)TIncidentStatus.Complete && (ReportsPageViewModel.IncidentReporting.BuildingID ?? 0) == 0;
+                    IsFieldEnabled = ReportsPageViewModel.IncidentReporting.IncidentStatusID != (int)IncidentStatus.Closed && (ReportsPageViewModel.IncidentReporting.BuildingID ?? 0) == 0;
 
-                    IsEnabled = !(ReportsPageViewModel.IncidentReporting.IncidentStatusID == (int)TIncidentStatus.Complete);
+                    IsEnabled = !(ReportsPageViewModel.IncidentReporting.IncidentStatusID == (int)IncidentStatus.Closed);
                     // The add-site button needs an incomplete incident and at least one known
                     // site.
-                    IsAddSiteEnabled = ReportsPageViewModel.IncidentReporting.IncidentStatusID != (int)TIncidentStatus.Complete && IMUtil.Sites != null && IMUtil.Sites.Any();
+                    IsAddSiteEnabled = ReportsPageViewModel.IncidentReporting.IncidentStatusID != (int)IncidentStatus.Closed && IMUtil.Sites != null && IMUtil.Sites.Any();
                 }
                 else
                 {

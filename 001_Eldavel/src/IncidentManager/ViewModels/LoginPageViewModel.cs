@@ -131,7 +131,7 @@ namespace IncidentManager.ViewModels
         {
             try
             {
-                if (SyncSettings.DeviceNetwork.GetNetworkState().Equals(TNetwork.NONE))
+                if (AppSettings.SyncSettings.DeviceNetwork.GetNetworkState().Equals(Eldavel.Mobile.Shared.Network.NetworkState.NoNetwork))
                 {
                     DependencyService.Get<INotification>().Alert("Cannot sign in at this time",TSpan.TLong);
                     return;
@@ -174,7 +174,7 @@ namespace IncidentManager.ViewModels
                     if (userResponse.Success)
                     {
                         //Carry out a manual sync so the user always has a current list of sites.
-                        if (SyncSettings.AutoSync)
+                        if (AppSettings.SyncSettings.AutoSync)
                         {
                             await SyncService.Instance.RunSynchronizeAsync(false);
                         }

@@ -3,7 +3,7 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Eldavel.Mobile.Shared.Api;
-using Eldavel.Mobile.Shared.AppSettings;
+using Eldavel.Mobile.Shared;
 using Eldavel.Mobile.Shared.Data;
 using Eldavel.Mobile.Shared.Data.IM;
 using Eldavel.Mobile.Shared.Forms.Components.FileSystem;

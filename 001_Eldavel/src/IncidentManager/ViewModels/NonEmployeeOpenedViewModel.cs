@@ -4,21 +4,18 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
-using Eldavel.Mobile.Shared.AppSettings;
+using Eldavel.Mobile.Shared;
 using Eldavel.Mobile.Shared.Data.IM;
 using Eldavel.Mobile.Shared.Forms.Components;
 using Eldavel.Mobile.Shared.Forms.Components.Alerts;
 using Eldavel.Mobile.Shared.Forms.Components.AccordinView;
-using Eldavel.Mobile.Shared.Forms.Components.Signature.ViewModels;
 using Eldavel.Mobile.Shared.Forms.Components.Signature.Views;
-using Eldavel.Mobile.Shared.Forms.Enums;
 using Eldavel.Mobile.Shared.Forms.Interfaces;
 using Eldavel.Mobile.Shared.Forms.ViewModels;
 using Eldavel.Mobile.Shared.Logging;
 using Eldavel.Mobile.Shared.Models.IncidentManager;
 using IncidentManager.Models;
 using IncidentManager.Views;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
@@ -157,10 +154,9 @@ namespace IncidentManager.ViewModels
         }
         private void LoadData()
         {
-            // Only drivers, witnesses, consignors and consignees mapped to the incident are
-            // loaded. Single throws if a person type has no entry, or more than one, in
+            // Only the non-employee types that the add popup offers are loaded. Single throws if a person type has no entry, or more than one, in
             // SysPersonTypes.
-            var nonempList = IMUtil.GetMappedPersons(ReportsPageViewModel.IncidentReporting.IncidentId, new int[] { (int)PersonType.Driver, (int)PersonType.Witness, (int)PersonType.Consignor, (int)PersonType.Consignee });
+            var nonempList = IMUtil.GetMappedPersons(ReportsPageViewModel.IncidentReporting.IncidentId, DataModel.NonEmployeePersonTypes);
             var sysPersons = IMUtil.SysPersonTypes;
             if (nonempList != null && nonempList.Any())
             {

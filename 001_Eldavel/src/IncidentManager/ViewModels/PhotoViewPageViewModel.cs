@@ -3,6 +3,7 @@ using System.Windows.Input;
 using Eldavel.Mobile.Shared.Forms.Components.Alerts;
 using Eldavel.Mobile.Shared.Forms.Interfaces;
 using Eldavel.Mobile.Shared.Logging;
+using Eldavel.Mobile.Models;
 using Eldavel.Mobile.Shared.Models.IncidentManager;
 using Xamarin.Forms;
 

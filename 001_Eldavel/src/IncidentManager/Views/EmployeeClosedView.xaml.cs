@@ -1,4 +1,3 @@
-using Eldavel.Mobile.Shared.Services;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,4 +1,3 @@
-using IncidentManager.Constants;
 using IncidentManager.Models;
 using IncidentManager.ViewModels;
 using Xamarin.Forms;
@@ -22,6 +21,7 @@ namespace IncidentManager.Views
             // Static, so shared by all instances; cleared every time the page appears, not only
             // when first created.
             IsDisableAdd = false;
+            (BindingContext as ReportsPageViewModel)?.LoadData();
         }
     }
 }

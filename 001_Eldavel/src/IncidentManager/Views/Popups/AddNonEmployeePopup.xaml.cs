@@ -1,5 +1,4 @@
 using IncidentManager.Models;
-using IncidentManager.Views.Dashboard;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,0 +1,24 @@
+// Stand-in for Android's [Activity] attribute (the Android OS cannot run here): it only
+// carries the values that the manifest would get.
+
+using System;
+using Android.Content.PM;
+
+namespace Android.App
+{
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+
+        public string Icon { get; set; }
+
+        public string Theme { get; set; }
+
+        public bool MainLauncher { get; set; }
+
+        public ConfigChanges ConfigurationChanges { get; set; }
+
+        public ScreenOrientation ScreenOrientation { get; set; }
+    }
+}
