@@ -1,7 +1,7 @@
 using System;
 using Android.Content;
 using Android.Views;
-using IncidentManager.Controls;
+using IncidentManager.CustomClasses;
 using IncidentManager.Droid.CustomRenderers;
 using System.ComponentModel;
 using System.Threading.Tasks;
@@ -9,7 +9,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using View = Android.Views.View;
 
-[assembly: ExportRenderer(typeof(UITableView), typeof(ListViewCustomRenderer))]
+[assembly: ExportRenderer(typeof(CustomListView), typeof(ListViewCustomRenderer))]
 namespace IncidentManager.Droid.CustomRenderers
 {
     public class ListViewCustomRenderer : ViewCellRenderer

@@ -8,6 +8,7 @@ using Eldavel.Mobile.Shared.Api;
 using Eldavel.Mobile.Shared.Api.Base;
 using Eldavel.Mobile.Shared.Data;
 using Eldavel.Mobile.Shared.Environment;
+using Eldavel.Mobile.Shared.Forms.Components.Network;
 using Eldavel.Mobile.Shared.Image;
 using Eldavel.Mobile.Shared.Logging;
 using Eldavel.Mobile.Shared.Sync;
@@ -15,10 +16,12 @@ using Environment = System.Environment;
 using Path = System.IO.Path;
 using SQLitePCL;
 using Eldavel.Mobile.Shared.Models;
+using IncidentManager.DependancyInterfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(IncidentManager.Droid.DependancyClasses.Initialization))]
 namespace IncidentManager.Droid.DependancyClasses
 {
-    public class Initialization
+    public class Initialization : IInitialization
     {
         #region Singleton Implementation
 
@@ -47,6 +50,18 @@ namespace IncidentManager.Droid.DependancyClasses
 
         public static bool IsInitialized { get; private set; }
 
+        // What the first Run was given, for Init to run again with after a sign-out.
+        private static ApplicationConfig _env;
+        private static ISyncServiceBase _syncWrapper;
+        private static ISyncData<object> _syncData;
+        private static ISyncService<object, object> _syncTasks;
+        private static AppConfig _appConfig;
+
+        public void Init()
+        {
+            Run(_env, _syncWrapper, _syncData, _syncTasks, _appConfig);
+        }
+
         public void Run(ApplicationConfig env, ISyncServiceBase syncWrapper, 
             ISyncData<object> syncData, ISyncService<object, object> syncTasks, AppConfig appConfig)
         {
@@ -55,6 +70,12 @@ namespace IncidentManager.Droid.DependancyClasses
             {
                 return;
             }
+
+            _env = env;
+            _syncWrapper = syncWrapper;
+            _syncData = syncData;
+            _syncTasks = syncTasks;
+            _appConfig = appConfig;
 
             AppSettings.Initialize(appConfig);
 
@@ -108,7 +129,7 @@ namespace IncidentManager.Droid.DependancyClasses
 
             // This must follow SyncSettings.Load, because Load replaces the SyncSettings instance,
             // and it must come before the sync check below.
-            AppSettings.SyncSettings.DeviceNetwork = new AndroidDeviceNetwork();
+            AppSettings.SyncSettings.DeviceNetwork = new NetworkStatus();
 
             var hasLocalUser = AccountData.HasLocalUser();
 

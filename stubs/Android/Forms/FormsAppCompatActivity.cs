@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Forms' Android activity (the Android platform cannot run here):
 // LoadApplication makes the app current and starts it; nothing is drawn, and the screen
-// program reads the app back through LoadedApplication.
+// program reads the app back through LoadedApplication. A new main page starts without the
+// modal pages of the one before, as the platform's new page stack does.
 
 using System;
 using FormsApplication = Xamarin.Forms.Application;
@@ -29,6 +30,13 @@ namespace Xamarin.Forms.Platform.Android
             }
 
             LoadedApplication = application;
+            application.PropertyChanging += (sender, e) =>
+            {
+                while (e.PropertyName == nameof(FormsApplication.MainPage) && application.MainPage?.Navigation.ModalStack.Count > 0)
+                {
+                    application.MainPage.Navigation.PopModalAsync(false);
+                }
+            };
             application.SendStart();
         }
     }
