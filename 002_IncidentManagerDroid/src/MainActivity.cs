@@ -17,7 +17,7 @@ namespace IncidentManager.Droid
     /// The app's start: sets up Forms and the plug-ins, reads the settings asset (the API
     /// address and key, file and folder names), runs the platform start and loads the app.
     /// </summary>
-    [Activity(Label = "Incident Manager", Icon = "@mipmap/icon", Theme = "@style/MainTheme", MainLauncher = true,
+    [Activity(Label = "Incident Manager", MainLauncher = true,
         ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation, ScreenOrientation = ScreenOrientation.Portrait)]
     public class MainActivity : FormsAppCompatActivity
     {
