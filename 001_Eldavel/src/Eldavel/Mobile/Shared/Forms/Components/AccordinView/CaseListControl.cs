@@ -128,7 +128,7 @@ namespace Eldavel.Mobile.Shared.Forms.Components.AccordinView
 						listHeight = -1.0;
 					}
 					entry.View.HeightRequest = entry.OriginalSize.Height - listHeight;
-				}, 0, AnimationDuration, Easing.SpringIn, (d, b) =>
+				}, 16, AnimationDuration, Easing.SpringIn, (d, b) =>
 				{
 					entry.View.IsVisible = false;
 				});
