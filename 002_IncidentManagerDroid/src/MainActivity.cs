@@ -23,9 +23,15 @@ namespace IncidentManager.Droid
     {
         private const string SETTINGSFILE = "settings.json";
 
+        /// <summary>
+        /// The running activity, for the platform classes that need the window.
+        /// </summary>
+        internal static Activity Current { get; private set; }
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            Current = this;
             Xamarin.Forms.Forms.Init(this, savedInstanceState);
             Rg.Plugins.Popup.Popup.Init();
             FlowListView.Init();

@@ -8,7 +8,7 @@ namespace IncidentManager.Droid.DependancyClasses
 {
     /// <summary>
     /// Makes the thumbnail of a picture taken for an incident: "name.jpg" in the pictures
-    /// folder gets "name_thumb.jpg" beside it.
+    /// folder gets "name_thumb.jpg" beside it, upright and at most 300 pixels on its long side.
     /// </summary>
     public class ImageProcessor : IImageProcessor<object>
     {
@@ -18,11 +18,12 @@ namespace IncidentManager.Droid.DependancyClasses
         public void LoadAndResizeBitmap(string fileName)
         {
             var path = Path.Combine(AppSettings.PicturesPath, fileName);
-            using (var bitmap = SKBitmap.Decode(path))
+            using (var codec = SKCodec.Create(path))
+            using (var bitmap = SKBitmap.Decode(codec))
             {
-                var scale = (float)THUMBSIZE / System.Math.Max(bitmap.Width, bitmap.Height);
+                var scale = System.Math.Min(1f, (float)THUMBSIZE / System.Math.Max(bitmap.Width, bitmap.Height));
                 var thumbnail = bitmap.Resize(new SKImageInfo((int)(bitmap.Width * scale), (int)(bitmap.Height * scale)), SKSamplingOptions.Default);
-                SaveImage(thumbnail, Path.ChangeExtension(path, null) + Constants.IMG_THUMBFORMAT);
+                SaveImage(SetImageOrientation(thumbnail, ((int)codec.EncodedOrigin).ToString()), Path.ChangeExtension(path, null) + Constants.IMG_THUMBFORMAT);
             }
         }
 

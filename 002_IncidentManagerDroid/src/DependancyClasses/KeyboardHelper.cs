@@ -10,7 +10,7 @@ namespace IncidentManager.Droid.DependancyClasses
     {
         public void HideKeyboard()
         {
-            var activity = (Activity)Application.Context;
+            var activity = MainActivity.Current;
             var inputMethodManager = (InputMethodManager)activity.GetSystemService(Context.InputMethodService);
             if (activity.CurrentFocus != null)
             {

@@ -22,7 +22,12 @@ namespace IncidentManager.Views
             InitializeComponent();
             var navigation = new NavigationPage(new ReportsPage());
             Detail = navigation;
-            PushPageAction = async page => await navigation.PushAsync(page);
+            PushPageAction = async page =>
+            {
+                // A page opened from the side menu closes the menu.
+                IsPresented = false;
+                await navigation.PushAsync(page);
+            };
             PopPageAction = async () => await navigation.PopAsync();
             PresentAction = () => IsPresented = !IsPresented;
             GetStackCountAction = () => navigation.Navigation.NavigationStack.Count;

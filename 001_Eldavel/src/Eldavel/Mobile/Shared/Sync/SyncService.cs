@@ -63,7 +63,8 @@ namespace Eldavel.Mobile.Shared.Sync
                 }
                 else
                 {
-                    Status = SyncStatus.NotAllowed;
+                    // A refused sync does not run, so Status keeps telling how the last sync went
+                    // (or that one is running).
                     SyncNotAllowed?.Invoke(_isSyncing, state);
                     return;
                 }
