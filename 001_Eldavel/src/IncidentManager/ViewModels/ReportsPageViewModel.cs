@@ -1,10 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
 using System.Windows.Input;
 using Eldavel.Mobile;
-using Eldavel.Mobile.Shared;
 using Eldavel.Mobile.Shared.Data.IM;
 using Eldavel.Mobile.Shared.Forms.Components.Alerts;
 using Eldavel.Mobile.Shared.Logging;
@@ -217,22 +215,10 @@ namespace IncidentManager.ViewModels
             });
         }
 
-        /// <summary>
-        /// Deletes the incident, its people and photo rows, and its pictures and signatures.
-        /// </summary>
         private void Delete(IncidentReporting incident)
         {
             try
             {
-                var files = (IMUtil.GetPhotoData(incident.IncidentId) ?? new System.Collections.Generic.List<Eldavel.Mobile.Models.EntityPhoto>()).Select(p => p.ImageFileName)
-                    .Concat((IMUtil.GetMappedPersons(incident.IncidentId, new[] { 1, 2, 3, 4, 5, 6 }) ?? new System.Collections.Generic.List<MappedPerson>()).Select(p => p.Signature))
-                    .Where(f => !string.IsNullOrEmpty(f));
-                foreach (var file in files)
-                {
-                    var path = Path.Combine(AppSettings.PicturesPath, file);
-                    File.Delete(path);
-                    File.Delete(Path.ChangeExtension(path, null) + Constants.IMG_THUMBFORMAT);
-                }
                 IMUtil.DeleteIncident(incident.IncidentId);
                 LoadData();
             }

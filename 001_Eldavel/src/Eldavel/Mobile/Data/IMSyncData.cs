@@ -16,8 +16,6 @@ namespace Eldavel.Mobile.Data
     /// </summary>
     public class IMSyncData : ISyncData<object>
     {
-        private const string THUMB = "_thumb.jpg";
-
         public List<object> UploadItems =>
             (DataService.ExecuteQuery<IncidentReporting>("SELECT * FROM Incident WHERE IncidentStatusID = ?", (int)IncidentStatus.Closed)
              ?? new List<IncidentReporting>()).Select(i => (object)ToUploadItem(i)).ToList();
@@ -83,11 +81,19 @@ namespace Eldavel.Mobile.Data
         /// </summary>
         public static void DeleteAssociatedFiles(UploadIMItem item)
         {
-            foreach (var photo in item.Photos)
+            DeletePictures(item.Photos.Select(p => p.ImageName));
+        }
+
+        /// <summary>
+        /// Deletes pictures from the pictures folder with their thumbnails.
+        /// </summary>
+        internal static void DeletePictures(IEnumerable<string> fileNames)
+        {
+            foreach (var fileName in fileNames)
             {
-                var path = photo.ImageName.GetImagePath();
+                var path = fileName.GetImagePath();
                 File.Delete(path);
-                File.Delete(Path.ChangeExtension(path, null) + THUMB);
+                File.Delete(Path.ChangeExtension(path, null) + Constants.IMG_THUMBFORMAT);
             }
         }
 

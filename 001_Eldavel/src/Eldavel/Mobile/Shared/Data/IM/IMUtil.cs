@@ -55,10 +55,14 @@ namespace Eldavel.Mobile.Shared.Data.IM
         }
 
         /// <summary>
-        /// Deletes the incident with its people and photo rows.
+        /// Deletes the incident with its people and photo rows, its pictures and signatures.
         /// </summary>
         public static void DeleteIncident(int incidentId)
         {
+            var files = (GetPhotoData(incidentId) ?? new List<EntityPhoto>()).Select(p => p.ImageFileName)
+                .Concat((GetMappedPersons(incidentId, new[] { 1, 2, 3, 4, 5, 6 }) ?? new List<MappedPerson>()).Select(p => p.Signature))
+                .Where(f => !string.IsNullOrEmpty(f));
+            Eldavel.Mobile.Data.IMSyncData.DeletePictures(files.ToList());
             Eldavel.Mobile.Data.IMSyncData.DeleteUploadItemData(incidentId);
         }
 
