@@ -25,9 +25,11 @@
 //   assigned elsewhere, completed or unknown). NewTaskCount = the user's open tasks of all three
 //   apps changed since the date.
 // - Uploads are stored as uploads/<im|tm|lmv|aa>/<id>.json next to the data file, wrapped as
-//   {Received, PersonID, Payload}. A body that is not a JSON object with its id gives 900.
+//   {Received, PersonID, Payload}. An IncidentID is the device's local row number, so different
+//   incidents share ids: a further IM upload with a stored id goes to <id>-2.json, <id>-3.json, ...
+//   A body that is not a JSON object with its id gives 900.
 //   Done-error codes:
-//     IM  15251  an upload for that IncidentID is already stored
+//     IM  15251  duplicate: the very same payload is already stored
 //         15253  no permission: Incident.BuildingID is set and is not one of the data file's buildings
 //     TM, LMV, AA (checked in this order):
 //         15115  duplicate: the very same payload is already stored for the task
@@ -201,12 +203,12 @@ public static class ApiServer
             int id = Int(payload, "IncidentID");
             if (id <= 0 || payload["Incident"] is not JsonObject incident)
                 return Fail(900, "The upload is not an incident: IncidentID and Incident are needed");
-            if (state.ReadUpload("im", id) != null)
-                return Fail(15251, $"Incident {id} has already been uploaded");
+            if (state.Payloads("im").Any(stored => JsonNode.DeepEquals(stored, payload)))
+                return Fail(15251, $"Incident {id}: this upload has already been received");
             var buildingId = NullableInt(incident, "BuildingID");
             if (buildingId != null && !Items(state.Data(), "Buildings").Any(b => Int(b, "BuildingID") == buildingId))
                 return Fail(15253, $"No permission to report incidents for building {buildingId}");
-            state.SaveUpload("im", id, Current(ctx).PersonID, payload);
+            state.SaveUpload("im", id, Current(ctx).PersonID, payload, keepOthers: true);
             return Ok(true);
         });
         user.MapPost("/task/TaskManager/SendCompleted", Task<IResult> (HttpContext ctx) => SendCompletedTaskAsync(ctx, state, TM));

@@ -58,13 +58,31 @@ public sealed class ServerState
         lock (_gate) { return File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)).AsObject() : null; }
     }
 
-    public void SaveUpload(string app, int id, int personId, JsonNode payload)
+    /// <summary>
+    /// Stores an upload as uploads/&lt;app&gt;/&lt;id&gt;.json; with keepOthers an upload already stored
+    /// under that id stays and this one goes to the first free &lt;id&gt;-&lt;n&gt;.json.
+    /// </summary>
+    public void SaveUpload(string app, int id, int personId, JsonNode payload, bool keepOthers = false)
     {
         var record = new JsonObject { ["Received"] = DateTime.Now.ToString("s"), ["PersonID"] = personId, ["Payload"] = payload };
         lock (_gate)
         {
             Directory.CreateDirectory(Path.Combine(UploadsFolder, app));
-            File.WriteAllText(UploadPath(app, id), record.ToJsonString(Indented));
+            var path = UploadPath(app, id);
+            for (int n = 2; keepOthers && File.Exists(path); n++) path = Path.Combine(UploadsFolder, app, $"{id}-{n}.json");
+            File.WriteAllText(path, record.ToJsonString(Indented));
+        }
+    }
+
+    /// <summary>The payloads of every upload stored for an app.</summary>
+    public List<JsonNode> Payloads(string app)
+    {
+        var folder = Path.Combine(UploadsFolder, app);
+        lock (_gate)
+        {
+            return Directory.Exists(folder)
+                ? Directory.GetFiles(folder, "*.json").Select(f => JsonNode.Parse(File.ReadAllText(f))?["Payload"]).ToList()
+                : new List<JsonNode>();
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
@@ -63,6 +64,10 @@ namespace Eldavel.Mobile.Tests
             var path = Path.Combine(Folder, "uploads", app, id + ".json");
             return File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path))["Payload"] : null;
         }
+
+        /// <summary>Every payload stored for an app.</summary>
+        public JsonNode[] Uploads(string app) =>
+            Directory.GetFiles(Path.Combine(Folder, "uploads", app), "*.json").Select(f => JsonNode.Parse(File.ReadAllText(f))["Payload"]).ToArray();
 
         public static int FreePort()
         {

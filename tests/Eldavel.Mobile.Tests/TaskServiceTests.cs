@@ -44,14 +44,14 @@ namespace Eldavel.Mobile.Tests
         }
 
         [Fact]
-        public async Task CompletedIncidentIsStoredOnceAndOnlyForAKnownBuilding()
+        public async Task CompletedIncidentIsStoredOnceEvenUnderAnotherDevicesIdAndOnlyForAKnownBuilding()
         {
             await SignInAsync();
             var service = new IMTaskServices();
-            UploadIMItem Incident(int id, int building) => new UploadIMItem
+            UploadIMItem Incident(int id, int building, string description = "Wet floor by the lift") => new UploadIMItem
             {
                 IncidentID = id,
-                Incident = new IncidentReporting { IncidentId = id, IncidentTypeID = 1, SeverityTypeID = 2, BuildingID = building, IncidentDesc = "Wet floor by the lift", IncidentStatusID = 2 },
+                Incident = new IncidentReporting { IncidentId = id, IncidentTypeID = 1, SeverityTypeID = 2, BuildingID = building, IncidentDesc = description, IncidentStatusID = 2 },
                 Persons = new[] { new MappedPerson { IncidentID = id, PersonID = 2001, PersonTypeID = 1 } },
                 Photos = new UploadEntityPhoto[0]
             };
@@ -60,6 +60,9 @@ namespace Eldavel.Mobile.Tests
             Assert.Equal("Wet floor by the lift", (string)Server.Upload("im", 41)["Incident"]["IncidentDesc"]);
 
             Assert.Equal(15251, (await service.SendCompletedTaskAsync(Incident(41, 11))).ErrorCode);
+            // another device's first incident has the same local id
+            Assert.True((await service.SendCompletedTaskAsync(Incident(41, 11, "Cut hand on shelving"))).Result);
+            Assert.Equal(new[] { "Cut hand on shelving", "Wet floor by the lift" }, Server.Uploads("im").Select(u => (string)u["Incident"]["IncidentDesc"]).OrderBy(d => d));
             Assert.Equal(15253, (await service.SendCompletedTaskAsync(Incident(42, 999))).ErrorCode);
             Assert.Null(Server.Upload("im", 42));
             Assert.Equal(900, (await service.SendCompletedTaskAsync("not an incident")).ErrorCode);
