@@ -238,6 +238,22 @@ namespace IncidentManager.Tests
         }
 
         [Fact]
+        public void AReopenedIncidentKeepsItsSiteAfterLocationsNext()
+        {
+            using (var phone = new Phone(_server))
+            {
+                var incident = phone.Seed(1, IncidentStatus.InProgress, "5 North Wall Quay", null, IncidentSteps.Staff());
+                phone.Do(() => { incident.BuildingID = 21; incident.RegionID = 2; IMUtil.UpdateIncident(incident); });
+                phone.SignIn(Phone.Email, Phone.Password);
+                phone.EditUpTo(2);
+
+                Assert.IsType<PhotoDetailsPage>(phone.Top);
+                var stored = Assert.Single(phone.Get(() => IMUtil.Incidents));
+                Assert.Equal((21, 2), (stored.BuildingID, stored.RegionID));
+            }
+        }
+
+        [Fact]
         public void InjuriesNextChecksBothFieldsBackSavesAndThePhotoCountShows()
         {
             using (var phone = new Phone(_server))

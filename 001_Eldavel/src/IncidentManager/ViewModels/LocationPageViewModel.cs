@@ -258,9 +258,9 @@ namespace IncidentManager.ViewModels
                         _isBuildingAvailable = false;
                     }
                     
-                    // Placeholder objects keep Site and Building non-null. The Site gets the
-                    // stored RegionID, but its SiteID stays at the default.
-                    Site = new Site() { RegionID = ReportsPageViewModel.IncidentReporting?.RegionID ?? 0 };
+                    // Placeholder objects keep Site and Building non-null. The Site carries the
+                    // stored RegionID (the chosen site's id) as its SiteID.
+                    Site = new Site() { SiteID = ReportsPageViewModel.IncidentReporting?.RegionID ?? 0 };
                     Building = new Building() { BuildingID = ReportsPageViewModel.IncidentReporting?.BuildingID ?? 0 };
 
                     if (!String.IsNullOrEmpty(ReportsPageViewModel.IncidentReporting?.IncidentDesc))
