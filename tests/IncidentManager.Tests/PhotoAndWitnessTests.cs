@@ -178,6 +178,7 @@ namespace IncidentManager.Tests
                 phone.SignIn(Phone.Email, Phone.Password);
                 phone.EditUpTo(3);
                 var page = phone.Vm<WitnessPageViewModel>();
+                var header = phone.Section<EmployeeClosedViewModel>(() => WitnessPage.WitnessAccordin, true);
                 var witnesses = phone.Section<WitnessOpenedViewModel>(() => WitnessPage.WitnessAccordin);
                 Assert.Equal("Wendy Witness", Assert.Single(witnesses.WitnessList).FullName);
 
@@ -199,7 +200,7 @@ namespace IncidentManager.Tests
 
                 Assert.Equal((int)IncidentStatus.Closed, Assert.Single(phone.Get(() => IMUtil.Incidents)).IncidentStatusID);
                 Assert.True(phone.Get(() => AppSettings.SyncData.HasPendingUploads()));
-                Assert.Equal((false, true, false), (page.IsFieldEnabled, page.IsBackButtonVisible, witnesses.IsRemoveEnabled));
+                Assert.Equal((false, true, false, false), (page.IsFieldEnabled, page.IsBackButtonVisible, witnesses.IsRemoveEnabled, header.IsWitnessEnabled));
 
                 phone.Execute(page.FinishCommand);
                 Assert.IsType<ReportsPage>(phone.Top);

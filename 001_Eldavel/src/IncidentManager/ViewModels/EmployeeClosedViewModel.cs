@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Input;
 using Eldavel.Mobile;
@@ -23,7 +24,23 @@ namespace IncidentManager.ViewModels
         public bool WitnessVisible { get; }
         public bool IsEmployeeEnabled { get; }
         public bool IsNonEmployeeEnabled { get; }
-        public bool IsWitnessEnabled { get; }
+        private bool _isWitnessEnabled;
+
+        /// <summary>
+        /// Invoked by WitnessPageViewModel when the incident is completed, so the witness header
+        /// stops offering add on the page still shown.
+        /// </summary>
+        internal static Action DisableWitnessAction { get; set; }
+
+        public bool IsWitnessEnabled
+        {
+            get => _isWitnessEnabled;
+            private set
+            {
+                _isWitnessEnabled = value;
+                OnPropertyChanged(nameof(IsWitnessEnabled));
+            }
+        }
         public ICommand AddEmployeeCommand { get; set; }
         public ICommand AddNonEmployeeCommand { get; set; }
         public ICommand WitnessCommand { get; set; }
@@ -42,6 +59,7 @@ namespace IncidentManager.ViewModels
                     Text = Constants.HEADING_ADDWITNESSDETAILS;
                     WitnessVisible = true;
                     IsWitnessEnabled = isOpen;
+                    DisableWitnessAction = () => IsWitnessEnabled = false;
                     break;
                 default:
                     Text = Constants.HEADING_ADDNONEMPLOYEE;

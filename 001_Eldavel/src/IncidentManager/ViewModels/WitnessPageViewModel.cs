@@ -221,6 +221,7 @@ namespace IncidentManager.ViewModels
                 IsFieldEnabled = false;
                 IsBackButtonVisible = true;
                 WitnessOpenedViewModel.DisableEditingAction?.Invoke();
+                EmployeeClosedViewModel.DisableWitnessAction?.Invoke();
                 await Alert.ShowAlertAsync(HEADING_COMPLETEINCIDENT, Constants.ALERT_COMPLETEINCIDENT, "OK");
             }
             catch (Exception ex)
