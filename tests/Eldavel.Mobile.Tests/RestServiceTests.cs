@@ -107,8 +107,8 @@ namespace Eldavel.Mobile.Tests
         [Fact]
         public async Task SystemListsNeedTheKey()
         {
-            Assert.Equal(3, (await SystemService.GetRejectReasonsAsync()).Result.Count());
-            Assert.Equal(3, (await SystemService.GetContactTypesAsync()).Result.Count());
+            Assert.Equal(new[] { "Duplicate report", "Not enough detail", "Wrong site" }, (await SystemService.GetRejectReasonsAsync()).Result.Select(r => r.Reason));
+            Assert.Equal((2, "Email"), (await SystemService.GetContactTypesAsync()).Result.Select(c => (c.ContactTypeID, c.ContactTypeName)).ElementAt(1));
             Assert.True((await SystemService.GetCanConnectAsync()).Result);
 
             AppSettings.AppSpecificConfig = new ApplicationConfig { ApiKey = "wrong-key", ApiUrl = Server.Url };

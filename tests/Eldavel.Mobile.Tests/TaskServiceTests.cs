@@ -130,9 +130,10 @@ namespace Eldavel.Mobile.Tests
             await SignInAsync();
             var service = new AssetAuditorTaskService();
 
-            var download = await service.GetLatestTasksAsync(null, new int[0]);
-            Assert.True(download.Success);
-            Assert.IsType<DownloadAssetAuditorItems>(download.Result);
+            var download = Assert.IsType<DownloadAssetAuditorItems>((await service.GetLatestTasksAsync(null, new[] { 402 })).Result);
+            Assert.Equal(("Audit North Block assets", 521), (Assert.Single(download.Tasks).TaskTitle, download.Tasks[0].AssetID));
+            Assert.Equal(new[] { 402 }, download.RemoveTasks);
+            Assert.NotEmpty(download.LastSyncDate);
 
             Assert.True((await service.SendCompletedTaskAsync(new { TaskID = 401, Completed = "2026-12-13 12:00", Assets = new[] { new { AssetID = 521, RAG = "G" } } })).Result);
             Assert.Equal("G", (string)Server.Upload("aa", 401)["Assets"][0]["RAG"]);

@@ -18,10 +18,14 @@ namespace Eldavel.Mobile.Shared.Models
 
     public class RejectReason
     {
+        public int ReasonID { get; set; }
+        public string Reason { get; set; }
     }
 
     public class ContactType
     {
+        public int ContactTypeID { get; set; }
+        public string ContactTypeName { get; set; }
     }
 
     public class Option
