@@ -10,7 +10,7 @@ namespace Eldavel.Mobile.Tests
     public class PhotoNoteTraceTests : TestDatabase
     {
         [Fact]
-        public void InsertingTheSameFileAgainUpdatesItsRow()
+        public void InsertingTheSameFileAgainOrUpdatingAPhotoUpdatesItsRow()
         {
             Assert.True(PhotoData.InsertPhoto(new EntityPhoto { EntityID = 7, TaskID = 1, ImageFileName = "a.jpg", Timestamp = "1" }));
             Assert.True(PhotoData.InsertPhoto(new EntityPhoto { EntityID = 7, TaskID = 2, ImageFileName = "a.jpg", Timestamp = "2" }));
@@ -18,6 +18,11 @@ namespace Eldavel.Mobile.Tests
             var photo = Assert.Single(PhotoData.GetAllPhotosByEntityId("7"));
             Assert.Equal(2, photo.TaskID);
             Assert.Equal("2", photo.Timestamp);
+
+            photo.Timestamp = "3";
+            Assert.True(PhotoData.UpdatePhoto(photo));
+            var updated = Assert.Single(PhotoData.GetAllPhotosByEntityId("7"));
+            Assert.Equal(("3", 2), (updated.Timestamp, updated.TaskID));
         }
 
         [Fact]

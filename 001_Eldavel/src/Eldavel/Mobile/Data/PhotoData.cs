@@ -59,14 +59,15 @@ namespace Eldavel.Mobile.Data
         {
             try
             {
-                // TaskID is not copied, so an update through this method does not carry the task
-                // link across.
+                // The PhotoID is the key, so the update targets the photo's own row.
                 DataService.ExecuteUpdate(new EntityPhoto
                 {
+                    PhotoID = photo.PhotoID,
                     EntityID = photo.EntityID,
                     ImageFileName = photo.ImageFileName,
                     ImageExtension = photo.ImageExtension,
-                    Timestamp = photo.Timestamp
+                    Timestamp = photo.Timestamp,
+                    TaskID = photo.TaskID
                 });
 
                 return true;
