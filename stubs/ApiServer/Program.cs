@@ -30,7 +30,8 @@
 //   A body that is not a JSON object with its id gives 900.
 //   Done-error codes:
 //     IM  15251  duplicate: the very same payload is already stored
-//         15253  no permission: Incident.BuildingID is set and is not one of the data file's buildings
+//         15253  no permission: Incident.BuildingID is above 0 (0 or none: an address without a building)
+//                and is not one of the data file's buildings
 //     TM, LMV, AA (checked in this order):
 //         15115  duplicate: the very same payload is already stored for the task
 //         15112  already completed: the task has a stored upload (for TM also as an associated task)
@@ -206,7 +207,7 @@ public static class ApiServer
             if (state.Payloads("im").Any(stored => JsonNode.DeepEquals(stored, payload)))
                 return Fail(15251, $"Incident {id}: this upload has already been received");
             var buildingId = NullableInt(incident, "BuildingID");
-            if (buildingId != null && !Items(state.Data(), "Buildings").Any(b => Int(b, "BuildingID") == buildingId))
+            if (buildingId > 0 && !Items(state.Data(), "Buildings").Any(b => Int(b, "BuildingID") == buildingId))
                 return Fail(15253, $"No permission to report incidents for building {buildingId}");
             state.SaveUpload("im", id, Current(ctx).PersonID, payload, keepOthers: true);
             return Ok(true);

@@ -60,8 +60,8 @@ namespace Eldavel.Mobile.Tests
             Assert.Equal("Wet floor by the lift", (string)Server.Upload("im", 41)["Incident"]["IncidentDesc"]);
 
             Assert.Equal(15251, (await service.SendCompletedTaskAsync(Incident(41, 11))).ErrorCode);
-            // another device's first incident has the same local id
-            Assert.True((await service.SendCompletedTaskAsync(Incident(41, 11, "Cut hand on shelving"))).Result);
+            // another device's first incident has the same local id, and an address without a building
+            Assert.True((await service.SendCompletedTaskAsync(Incident(41, 0, "Cut hand on shelving"))).Result);
             Assert.Equal(new[] { "Cut hand on shelving", "Wet floor by the lift" }, Server.Uploads("im").Select(u => (string)u["Incident"]["IncidentDesc"]).OrderBy(d => d));
             Assert.Equal(15253, (await service.SendCompletedTaskAsync(Incident(42, 999))).ErrorCode);
             Assert.Null(Server.Upload("im", 42));
