@@ -93,16 +93,10 @@ public sealed class ServerState
     public HashSet<int> CompletedTaskIds(string app)
     {
         var ids = new HashSet<int>();
-        var folder = Path.Combine(UploadsFolder, app);
-        if (!Directory.Exists(folder)) return ids;
-        lock (_gate)
+        foreach (var payload in Payloads(app))
         {
-            foreach (var file in Directory.GetFiles(folder, "*.json"))
-            {
-                var payload = JsonNode.Parse(File.ReadAllText(file))?["Payload"];
-                ids.Add(TaskIdOf(payload));
-                foreach (var associated in Items(payload, "AssociatedTasks")) ids.Add(Int(associated, "TaskID"));
-            }
+            ids.Add(TaskIdOf(payload));
+            foreach (var associated in Items(payload, "AssociatedTasks")) ids.Add(Int(associated, "TaskID"));
         }
         ids.Remove(0);
         return ids;
