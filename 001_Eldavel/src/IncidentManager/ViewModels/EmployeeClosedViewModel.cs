@@ -37,8 +37,11 @@ namespace IncidentManager.ViewModels
             get => _isWitnessEnabled;
             private set
             {
-                _isWitnessEnabled = value;
-                OnPropertyChanged(nameof(IsWitnessEnabled));
+                if (_isWitnessEnabled != value)
+                {
+                    _isWitnessEnabled = value;
+                    OnPropertyChanged(nameof(IsWitnessEnabled));
+                }
             }
         }
         public ICommand AddEmployeeCommand { get; set; }
