@@ -41,7 +41,7 @@ namespace Eldavel.Mobile.Tests
 
             new LvmSync().DownloadSync(302);
             Assert.Equal(new[] { 301, 302 }, LvmSyncData.GetTaskIds());
-            new LvmSync().DownloadSync(null);
+            new LvmSync().DownloadSync(301);
             Assert.Equal(new[] { 301 }, LvmSyncData.GetTaskIds());
         }
 

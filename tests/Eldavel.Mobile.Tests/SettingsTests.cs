@@ -1,9 +1,12 @@
 using System;
+using System.Globalization;
+using System.IO;
 using Eldavel.Mobile.Data;
 using Eldavel.Mobile.Data.LMV;
 using Eldavel.Mobile.Data.TM;
 using Eldavel.Mobile.Shared;
 using Eldavel.Mobile.Shared.Environment;
+using Eldavel.Mobile.Shared.Logging;
 using Eldavel.Mobile.Shared.Models.SharedLmvTM;
 using Eldavel.Mobile.Shared.Sync;
 using Xunit;
@@ -41,9 +44,40 @@ namespace Eldavel.Mobile.Tests
             var again = SyncSettings.Load();
             Assert.True(again.WifiOnly);
             Assert.Equal("2026-03-04T05:06:00.000", again.LastSyncDateFormatted);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Assert.Equal("2026-03-04T05:06:00.000", again.LastSyncDateFormatted);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
 
             SyncSettings.Reset(again);
             Assert.False(SyncSettings.Load().WifiOnly);
+        }
+
+        [Fact]
+        public void TheLogKeepsWarningsAndDropsDebugAtTheInfoThreshold()
+        {
+            AppSettings.LogFilePath = Path.Combine(Folder, "app.log");
+            try
+            {
+                Logger.LogDebug("Sync", "Download", "debug line");
+                Logger.MessageTaskLogger(LogLevel.Warn, "Sync", "Upload", 7, "warn line");
+                Logger.LogInfo("Sync", "Download", "info line");
+            }
+            finally
+            {
+                AppSettings.LogFilePath = null;
+            }
+
+            var log = File.ReadAllText(Path.Combine(Folder, "app.log"));
+            Assert.DoesNotContain("debug line", log);
+            Assert.Contains("[Warn] Sync.Upload: Task 7: warn line", log);
+            Assert.Contains("info line", log);
         }
 
         [Fact]

@@ -83,6 +83,7 @@ namespace Eldavel.Mobile.Tests
             Assert.Equal("Amber", item.Asset.RAG);
             Assert.Equal(Convert.ToBase64String(bytes), item.Asset.Photos.Single().ImageContent);
             Assert.Equal(1, item.Asset.MissedPhotoCount);
+            Assert.Equal(10, ((UploadTMItem)new TMSyncData().GetUploadItem(10)).TaskID);
 
             TMSyncData.DeleteUploadItemData(item);
             TMSyncData.DeleteAssociatedFiles(item);

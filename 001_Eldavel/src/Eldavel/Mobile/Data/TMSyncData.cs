@@ -259,7 +259,7 @@ namespace Eldavel.Mobile.Data
         {
             List<Object> returnItems = new List<object>();
 
-            var returnSql = "SELECT t.TaskID, t.TaskStatusID, t.EntityID, t.Started, t.Completed, t.CompletionComment AS CompletionComments, " +  " me.AssetID, (SELECT COUNT(t1.TaskId) FROM Task t1 WHERE t1.EntityId = t.EntityID AND t1.taskid IS NOT t.taskid) AS Associated," + "(SELECT COUNT(t1.TaskId) FROM Task t1 WHERE t1.EntityId = t.EntityID AND Completed IS NULL and t1.taskid is not t.taskid) AS AssociatedNotComplete, ts.SignatureBase AS Signature " + "FROM Task t " + "JOIN Map_Entity me ON me.EntityID = t.EntityID " + "LEFT JOIN TaskSignatures ts ON ts.TaskID = t.TaskID " + " WHERE " + (taskId != 0 ? "TaskID=" + taskId.ToString() : "t.Completed IS NOT NULL") + " AND EntityType = 'A';";
+            var returnSql = "SELECT t.TaskID, t.TaskStatusID, t.EntityID, t.Started, t.Completed, t.CompletionComment AS CompletionComments, " +  " me.AssetID, (SELECT COUNT(t1.TaskId) FROM Task t1 WHERE t1.EntityId = t.EntityID AND t1.taskid IS NOT t.taskid) AS Associated," + "(SELECT COUNT(t1.TaskId) FROM Task t1 WHERE t1.EntityId = t.EntityID AND Completed IS NULL and t1.taskid is not t.taskid) AS AssociatedNotComplete, ts.SignatureBase AS Signature " + "FROM Task t " + "JOIN Map_Entity me ON me.EntityID = t.EntityID " + "LEFT JOIN TaskSignatures ts ON ts.TaskID = t.TaskID " + " WHERE " + (taskId != 0 ? "t.TaskID=" + taskId.ToString() : "t.Completed IS NOT NULL") + " AND EntityType = 'A';";
 
             var returnValues = DataService.ExecuteQuery<UploadTMItem>(returnSql);
             List<Signatures> signatures = DataService.ExecuteQuery<Signatures>("SELECT SignatureID, SignatureBase, SignedPerson, SignedDatetime FROM Signature");

@@ -10,9 +10,9 @@ namespace Eldavel.Mobile.Shared.Logging
 
         Debug = 1,
 
-        Warn = 2,
+        Info = 2,
 
-        Info = 3,
+        Warn = 3,
 
         Error = 4,
 

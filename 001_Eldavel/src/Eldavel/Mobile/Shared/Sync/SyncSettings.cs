@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Eldavel.Mobile.Shared.Data;
 using Eldavel.Mobile.Shared.Network;
 
@@ -26,7 +27,7 @@ namespace Eldavel.Mobile.Shared.Sync
             {
                 if (!this.LastSyncDate.HasValue) return null;
 
-                return LastSyncDate.Value.ToString(FORMAT_DATETIMESYNC);
+                return LastSyncDate.Value.ToString(FORMAT_DATETIMESYNC, CultureInfo.InvariantCulture);
             }
         }
 
