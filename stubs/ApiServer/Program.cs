@@ -37,7 +37,7 @@
 //         15112  already completed: the task has a stored upload (for TM also as an associated task)
 //         15114  not the user's: unknown task, assigned to someone else, or withdrawn
 // - Report pages (no key): POST Pages/IncidentReporting/Index.aspx and Pages/AssetAuditor/Index.aspx
-//   with body "report=<json>" (raw, as the app sends it) answer an HTML page of the report's fields.
+//   with the form field "report" holding the JSON answer an HTML page of the report's fields.
 // - Anything else: HTTP 404 with an HTML page, as a real web server answers.
 using System.Globalization;
 using System.Net;
@@ -344,12 +344,8 @@ public static class ApiServer
 
     private static async Task ReportAsync(HttpContext ctx, string title)
     {
-        // The app posts "report=" + the JSON as ASCII without URL encoding, so the form parser would
-        // turn '+' into spaces and split at '&': the raw body is read instead. A properly encoded
-        // form post (e.g. curl --data-urlencode) is decoded.
         string body = await new StreamReader(ctx.Request.Body, Encoding.UTF8).ReadToEndAsync();
-        string value = body.StartsWith("report=", StringComparison.Ordinal) ? body["report=".Length..] : QueryHelpers.ParseQuery(body)["report"].ToString();
-        if (value.Length > 0 && value.TrimStart()[0] is not ('{' or '[')) value = WebUtility.UrlDecode(value);
+        string value = QueryHelpers.ParseQuery(body)["report"].ToString();
 
         JsonNode report = null;
         try { report = string.IsNullOrWhiteSpace(value) ? null : JsonNode.Parse(value); }

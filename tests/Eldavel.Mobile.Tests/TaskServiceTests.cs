@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using Eldavel.Mobile.Data;
 using Eldavel.Mobile.Models.Sync;
@@ -153,13 +154,14 @@ namespace Eldavel.Mobile.Tests
         [Fact]
         public void ReportPagesShowThePostedFields()
         {
-            var incident = new IMTaskServices().GetReportViewAsync("{\"IncidentID\":7,\"IncidentDesc\":\"Spill <aisle 3> 1+1\",\"Persons\":[{\"FullName\":\"Priya Shah\"}]}");
+            var incident = new IMTaskServices().GetReportViewAsync("{\"IncidentID\":7,\"IncidentDesc\":\"Spill <aisle 3> 1+1 & more = café\",\"Persons\":[{\"FullName\":\"Priya Shah\"}]}");
             Assert.StartsWith("<!DOCTYPE html>", incident);
-            Assert.Contains("Spill &lt;aisle 3&gt; 1+1", incident);
+            Assert.Contains("Spill <aisle 3> 1+1 & more = café", WebUtility.HtmlDecode(incident));
             Assert.Contains("Priya Shah", incident);
 
-            var audit = new AssetAuditorTaskService().GetReportViewAsync("{\"TaskID\":401,\"Assets\":[{\"Barcode\":\"BLR-0001\"}]}");
+            var audit = new AssetAuditorTaskService().GetReportViewAsync("{\"TaskID\":401,\"Assets\":[{\"Barcode\":\"BLR-0001\",\"Note\":\"A&B=1+1 Zoë\"}]}");
             Assert.Contains("BLR-0001", audit);
+            Assert.Contains("A&B=1+1 Zoë", WebUtility.HtmlDecode(audit));
         }
     }
 }

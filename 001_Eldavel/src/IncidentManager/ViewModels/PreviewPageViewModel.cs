@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Threading.Tasks;
 using Eldavel.Mobile;
 using Eldavel.Mobile.Shared;
@@ -72,11 +71,7 @@ namespace IncidentManager.ViewModels
                     Incident = incident,
                     Persons = IMUtil.GetMappedPersons(incident.IncidentId, personTypes) ?? new List<MappedPerson>()
                 }.ConvertToJson();
-                // The service sends "report=" + data as a form body without encoding it, so the
-                // JSON is form-encoded here: a '+' in a phone number, or '&' or '%' in a
-                // description, would otherwise corrupt it, and the ASCII body would lose any
-                // non-ASCII letter.
-                var html = await Task.Run(() => new IMTaskServices().GetReportViewAsync(WebUtility.UrlEncode(data)));
+                var html = await Task.Run(() => new IMTaskServices().GetReportViewAsync(data));
                 ReportSource = new HtmlWebViewSource { Html = html, BaseUrl = AppSettings.FileViewerUrl };
                 IsLoading = false;
             }

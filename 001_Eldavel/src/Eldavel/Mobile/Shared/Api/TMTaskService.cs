@@ -65,9 +65,9 @@ namespace Eldavel.Mobile.Shared.Api
             try
             {
 
-                // The data is sent as ASCII and not URL-encoded, so non-ASCII characters become
-                // '?' and '&' or '=' split the form value.
-                var buffer = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, data));
+                // The data is URL-encoded, so '&', '=', '+' and non-ASCII characters reach the
+                // server's form value as they are.
+                var buffer = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, WebUtility.UrlEncode(data)));
                 var webRequest = (HttpWebRequest)WebRequest.Create(AppSettings.FileViewerUrl + WEB_REPORTASSETAUDITORURL);
                 webRequest.Method = "POST";
                 webRequest.ContentType = "application/x-www-form-urlencoded";
@@ -75,10 +75,12 @@ namespace Eldavel.Mobile.Shared.Api
                 {
                     postData.Write(buffer, 0, buffer.Length);
                 }
-                var response = webRequest.GetResponse();
-                // Neither the response nor the reader is disposed here.
-                var result = new StreamReader(response.GetResponseStream()).ReadToEnd();
-                return result;
+                using (var response = webRequest.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    var result = reader.ReadToEnd();
+                    return result;
+                }
             }
             catch (Exception)
             {

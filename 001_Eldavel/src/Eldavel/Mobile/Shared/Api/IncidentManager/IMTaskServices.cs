@@ -48,8 +48,8 @@ namespace Eldavel.Mobile.Shared.Api.IncidentManager
         /// </summary>
         public string GetReportViewAsync(string data)
         {
-            //Encode the to bytes. 
-            byte[] jsonData = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, data));
+            //Encode the to bytes, the data URL-encoded so any character reaches the form value.
+            byte[] jsonData = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, WebUtility.UrlEncode(data)));
 
             //Create the request.
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(AppSettings.FileViewerUrl + WEB_REPORTASSETAUDITORURL);
@@ -65,9 +65,13 @@ namespace Eldavel.Mobile.Shared.Api.IncidentManager
 
             // A non-success HTTP status makes GetResponse throw a WebException instead of
             // returning the page.
-            string reportResponse = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream()).ReadToEnd();
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream()))
+            {
+                string reportResponse = reader.ReadToEnd();
 
-            return reportResponse;
+                return reportResponse;
+            }
         }
 
         public async Task<ServiceResponse<bool>> SendCompletedTaskAsync(object uploadData)
