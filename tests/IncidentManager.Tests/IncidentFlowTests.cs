@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Eldavel.Mobile.Shared;
 using Eldavel.Mobile.Shared.Data.IM;
+using Eldavel.Mobile.Shared.Forms.Components.AccordinView;
 using Eldavel.Mobile.Shared.Forms.Components.Signature.Views;
 using Eldavel.Mobile.Shared.Forms.ViewModels;
 using Eldavel.Mobile.Shared.Models.IncidentManager;
@@ -133,10 +134,15 @@ namespace IncidentManager.Tests
             using (var phone = new Phone(_server, signIn: true))
             {
                 phone.Execute(phone.Vm<ReportsPageViewModel>().AddCommand);
+                var first = AddIncidentDetailsPage.EmployeeAccordin;
                 phone.Execute(phone.Vm<AddIncidentPageViewModel>().BackCommand);
                 Assert.IsType<ReportsPage>(phone.Top);
 
                 phone.Execute(phone.Vm<ReportsPageViewModel>().AddCommand);
+                // The replaced section is let go; the new one is held once.
+                var sized = CaseListControl.SizeAction.GetInvocationList().Select(d => d.Target).ToList();
+                Assert.DoesNotContain(first, sized);
+                Assert.Single(sized, AddIncidentDetailsPage.EmployeeAccordin);
                 phone.AddEmployee("Oliver Grant");
                 phone.Execute(phone.Vm<AddIncidentPageViewModel>().BackCommand);
                 Assert.Equal("Do you want to exit without saving your changes?", phone.Answer(false));

@@ -12,7 +12,8 @@ namespace IncidentManager.Views
     public partial class AddIncidentDetailsPage : ContentPage
     {
         /// <summary>
-        /// Static, so other code can reach the accordions; each new page replaces them.
+        /// Static, so other code can reach the accordions; each new page replaces them, disposing
+        /// the ones it replaces.
         /// </summary>
         public static CaseListControl EmployeeAccordin { get; set; }
         public static CaseListControl NonEmployeeAccordin { get; set; }
@@ -34,6 +35,7 @@ namespace IncidentManager.Views
         {
             try
             {
+                EmployeeAccordin?.Dispose();
                 EmployeeAccordin = new CaseListControl(null);
                 // DataModel.PersonType is set before each Add, so the views built next can read
                 // it; this assignment and the one before the public section must each stay ahead
@@ -44,6 +46,7 @@ namespace IncidentManager.Views
                 gl_employee.Children.Add(EmployeeAccordin, 1, 0);
                 EmployeeOpenedViewModel.LoadEmployeeDataAction?.Invoke();
 
+                NonEmployeeAccordin?.Dispose();
                 NonEmployeeAccordin = new CaseListControl(null);
                 DataModel.PersonType = PersonType.MemberOfPublic;
                 NonEmployeeAccordin.Add(new EmployeeClosedView(), new NonEmployeeOpenedView());

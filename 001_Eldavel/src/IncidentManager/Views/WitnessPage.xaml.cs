@@ -23,6 +23,7 @@ namespace IncidentManager.Views
         {
             try
             {
+                WitnessAccordin?.Dispose();
                 WitnessAccordin = new CaseListControl(null);
                 // Set before the views are created, in case they read PersonType when they are
                 // built.

@@ -143,8 +143,9 @@ namespace Eldavel.Mobile.Shared.Forms.Components.AccordinView
 		#region Public
 		public void Add(View premisesCell, View unifiedCell)
 		{
-			// SizeAction is static, so every Add, on any instance, registers ScrollSize again. One
-			// invocation then runs once per added entry.
+			// SizeAction is static: each control registers ScrollSize once, however many entries it
+			// adds, and Dispose removes it again.
+			SizeAction -= new Action<double>(ScrollSize);
 			SizeAction += new Action<double>(ScrollSize);
 			if (premisesCell == null) throw new ArgumentNullException("premisesCell");
 			if (unifiedCell == null) throw new ArgumentNullException("unifiedCell");
@@ -254,11 +255,12 @@ namespace Eldavel.Mobile.Shared.Forms.Components.AccordinView
 		}
 
 		/// <summary>
-		/// Only records that disposal happened; nothing is released.
+		/// Records that disposal happened and releases the static SizeAction's hold on this control.
 		/// </summary>
 		protected virtual void Dispose(bool disposing)
 		{
 			if (disposed) return;
+			SizeAction -= new Action<double>(ScrollSize);
 			disposed = true;
 		}
 		#endregion IDisposable
