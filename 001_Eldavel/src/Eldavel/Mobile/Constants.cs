@@ -30,7 +30,7 @@ namespace Eldavel.Mobile
         /// <summary>
         /// Date Time String format used for Guids
         /// </summary>
-        public const string FORMAT_DATETIMEDEFAULT = "yyyyMMddhhmmss";
+        public const string FORMAT_DATETIMEDEFAULT = "yyyyMMddHHmmss";
 
         /// <summary>
         /// Date Time String format used for syncing between client and server
@@ -1431,12 +1431,12 @@ namespace Eldavel.Mobile
         /// <summary>
         /// Regex for email address
         /// </summary>
-        public const string REGEX_EMAIL = "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,3})+)$";
+        public const string REGEX_EMAIL = "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,})+)$";
         
         /// <summary>
         /// Regex for postocde
         /// </summary>
-        public const string REGEX_POSTCODE = "^([AC-FHKNPRTV-Y]{1}[0-9]{1}[0-9W]{1}[ \\-]?[0-9AC-FHKNPRTV-Y]{4})|((([gG][iI][rR] {0,}0[aA]{2})|((([a-pr-uwyzA-PR-UWYZ][a-hk-yA-HK-Y]?[0-9][0-9]?)|(([a-pr-uwyzA-PR-UWYZ][0-9][a-hjkstuwA-HJKSTUW])|([a-pr-uwyzA-PR-UWYZ][a-hk-yA-HK-Y][0-9][abehmnprv-yABEHMNPRV-Y]))) {0,}[0-9][abd-hjlnp-uw-zABD-HJLNP-UW-Z]{2})))$";
+        public const string REGEX_POSTCODE = "^(([AC-FHKNPRTV-Y]{1}[0-9]{1}[0-9W]{1}[ \\-]?[0-9AC-FHKNPRTV-Y]{4})|((([gG][iI][rR] {0,}0[aA]{2})|((([a-pr-uwyzA-PR-UWYZ][a-hk-yA-HK-Y]?[0-9][0-9]?)|(([a-pr-uwyzA-PR-UWYZ][0-9][a-hjkstuwA-HJKSTUW])|([a-pr-uwyzA-PR-UWYZ][a-hk-yA-HK-Y][0-9][abehmnprv-yABEHMNPRV-Y]))) {0,}[0-9][abd-hjlnp-uw-zABD-HJLNP-UW-Z]{2}))))$";
         #endregion
     }
 }

@@ -38,15 +38,17 @@ namespace Eldavel.Mobile.Shared.Forms.Components.Signature.Views
 
         async void SaveClicked(object sender, EventArgs e)
         {
-            var image = await sig_view.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Jpeg, Color.Black, Color.White,true);
-            // The name has one-second resolution, so two saves within the same second write to the
-            // same file.
-            string name = DateTime.Now.ToString("yyyyMMddHHmmss") + "_Sign.jpg";
-            var memoryStream = new MemoryStream();
-            image.CopyTo(memoryStream);
-            File.WriteAllBytes(Path.Combine(AppSettings.PicturesPath, name), memoryStream.ToArray());
-            // This runs only after the file has been written under AppSettings.PicturesPath.
-            SaveAction?.Invoke(name);
+            using (var image = await sig_view.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Jpeg, Color.Black, Color.White,true))
+            using (var memoryStream = new MemoryStream())
+            {
+                // The name has one-second resolution, so two saves within the same second write to
+                // the same file.
+                string name = DateTime.Now.ToString("yyyyMMddHHmmss") + "_Sign.jpg";
+                image.CopyTo(memoryStream);
+                File.WriteAllBytes(Path.Combine(AppSettings.PicturesPath, name), memoryStream.ToArray());
+                // This runs only after the file has been written under AppSettings.PicturesPath.
+                SaveAction?.Invoke(name);
+            }
         }
     }
 }
