@@ -84,6 +84,12 @@ namespace IncidentManager.Tests
                 Assert.Equal("Password cannot be reset as the account is locked", Submit("lars.locked@example.com"));
                 Assert.Equal("Password cannot be reset as the account is retired", Submit("rita.retired@example.com"));
                 Assert.Equal("Password cannot be reset as the account has not been activated", Submit("nina.new@example.com"));
+                Assert.Equal("Sorry but that Email address is not recognised", Submit("someone@example.info"));
+                // An answer with a code the page does not know (here the server refuses the key).
+                _server.EditData(data => data["ApiKey"] = "another-key");
+                Assert.Equal("Could not send password reminder, please try again", Submit(Phone.Email));
+                Assert.False(forgot.IsIndicatorVisible);
+                _server.EditData(data => data["ApiKey"] = Eldavel.Mobile.Tests.ApiServerFixture.Key);
                 Submit(Phone.Email);
                 Assert.True(forgot.IsSuccessVisible);
                 Assert.False(forgot.IsForgotPasswordVisible);

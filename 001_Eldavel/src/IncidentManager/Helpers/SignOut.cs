@@ -127,7 +127,12 @@ namespace IncidentManager.Helpers
             if ((bool)obj)
             {
                 Xamarin.Forms.DependencyService.Get<ILoading>().ShowLoadingPage();
-                await Xamarin.Forms.DependencyService.Get<IInitialization>().ClearDownAsync();
+                // A clear-down that did not run leaves the user signed in, on the page they were on.
+                if (!await Xamarin.Forms.DependencyService.Get<IInitialization>().ClearDownAsync())
+                {
+                    Xamarin.Forms.DependencyService.Get<ILoading>().HideLoadingPage();
+                    return;
+                }
                 Xamarin.Forms.DependencyService.Get<INotification>().Alert("You have now signed out", TSpan.TLong);
                 // Re-initialisation runs after the clear-down, so the login page shown next starts
                 // from reset state.

@@ -187,7 +187,7 @@ namespace IncidentManager.ViewModels
                     return;
                 }
 
-                if(!Regex.Match(Email, @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$").Success)
+                if(!Regex.Match(Email, @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$").Success)
                 {
                     MsgColor = Color.FromHex("#FF2635");
                     MsgText = "The email entered is not a valid email address";
@@ -210,9 +210,7 @@ namespace IncidentManager.ViewModels
                     MsgColor = Color.FromHex("#FF2635");
                     IsMsgVisible = true;
 
-                    // Any error code not listed below falls through to the final else. That branch
-                    // returns early, so IsIndicatorVisible stays true and the error message text
-                    // is left empty.
+                    // Any error code not listed below gets the same message as the failed send.
                     if (response.ErrorCode == -1
                         || response.ErrorCode == 851
                         || response.ErrorCode == 852
@@ -239,17 +237,21 @@ namespace IncidentManager.ViewModels
                     }
                     else
                     {
-                        return;
+                        MsgText = "Could not send password reminder, please try again";
                     }
 
                 }
-                // Reached after success or after a listed error code. On an exception it is
-                // skipped and the indicator stays visible.
+                // Reached after success or after any error code. On an exception the catch below
+                // hides it.
                 IsIndicatorVisible = false;
             }
             catch (Exception ex)
             {
                 Logger.LogException("ForgotPasswordPageViewModel", "OnSubmitClicked", ex.Message, ex, ex.StackTrace, true, false);
+                IsIndicatorVisible = false;
+                MsgColor = Color.FromHex("#FF2635");
+                MsgText = "Could not send password reminder, please try again";
+                IsMsgVisible = true;
             }
         }
 

@@ -201,8 +201,8 @@ namespace IncidentManager.ViewModels
         }
         /// <summary>
         /// UpdateData is cleared before this instance subscribes, so BackOperation saves only
-        /// through the newest view model. DataLoadAction is added to and never cleared, so handlers
-        /// from earlier instances stay subscribed.
+        /// through the newest view model. DataLoadAction likewise holds only the newest view model's
+        /// handler.
         /// </summary>
         public LocationPageViewModel()
         {
@@ -211,7 +211,7 @@ namespace IncidentManager.ViewModels
             NextCommand = new Command(OnNextTapped);
             ClearCommand = new Command(ClearClicked);
             BackCommand = new Command(OnBackTapped);
-            DataLoadAction +=LoadDataOfBuilding;
+            DataLoadAction =LoadDataOfBuilding;
             if (UpdateData != null)
             {
                 UpdateData = null;
@@ -419,102 +419,111 @@ namespace IncidentManager.ViewModels
         /// </summary>
         private async void UpdateDatabase()
         {
-            if ((Building != null && Building.BuildingID > 0) || (Site != null && Site.SiteID > 0))
+            try
             {
-                // Reached when either Building or Site has a positive id. Both objects are then
-                // read without a null check.
-                ReportsPageViewModel.IncidentReporting.BuildingID = Building.BuildingID;
-                ReportsPageViewModel.IncidentReporting.RegionID = Site.SiteID;
-                _isBuildingAvailable = true;
-            }
-            else
-            {
-                ReportsPageViewModel.IncidentReporting.BuildingID = 0;
-                ReportsPageViewModel.IncidentReporting.RegionID = 0;
-                _isBuildingAvailable = false;
-            }
-
-            if (!_isBackPressed)
-            {
-                if (string.IsNullOrEmpty(AddressText?.Trim()) && !_isBuildingAvailable)
+                if ((Building != null && Building.BuildingID > 0) || (Site != null && Site.SiteID > 0))
                 {
-                    await Alert.ShowAlertAsync("Incident Location", "Please enter the location and continue.", "OK");
-                    LocationPage.IsDisableNext = false;
-                    return;
-                }
-
-                if (string.IsNullOrEmpty(StreetNameText?.Trim()) && !_isBuildingAvailable)
-                {
-                    await Alert.ShowAlertAsync("Incident Location", "Please enter the street and continue.", "OK");
-                    LocationPage.IsDisableNext = false;
-                    return;
-                }
-
-                if (string.IsNullOrEmpty(TownText?.Trim()) && !_isBuildingAvailable)
-                {
-                    await Alert.ShowAlertAsync("Incident Location", "Please enter the town and continue.", "OK");
-                    LocationPage.IsDisableNext = false;
-                    return;
-                }
-
-                if (string.IsNullOrEmpty(Country?.CountryCode) && !_isBuildingAvailable)
-                {
-                    await Alert.ShowAlertAsync("Incident Location", "Please choose the country and continue.", "OK");
-                    LocationPage.IsDisableNext = false;
-                    return;
-                }
-
-                if (string.IsNullOrEmpty(IncidentDesc?.Trim()))
-                {
-                    await Alert.ShowAlertAsync("Incident Location", "Please enter the incident description and continue.", "OK");
-                    LocationPage.IsDisableNext = false;
-                    return;
-                }
-            }
-            else
-            {
-                // On back without a building, a missing postcode also marks the step in progress,
-                // though Next does not require it. With a building, only the description counts.
-                if (!_isBuildingAvailable)
-                {
-                    if (string.IsNullOrEmpty(AddressText?.Trim()) || string.IsNullOrEmpty(StreetNameText?.Trim()) || string.IsNullOrEmpty(TownText?.Trim()) || string.IsNullOrEmpty(Country?.CountryCode) || string.IsNullOrEmpty(PostCodeText?.Trim()))
-                    {
-                        IsLocationInProgress = true;
-                    } 
+                    // Reached when either Building or Site has a positive id. Both objects are then
+                    // read without a null check.
+                    ReportsPageViewModel.IncidentReporting.BuildingID = Building.BuildingID;
+                    ReportsPageViewModel.IncidentReporting.RegionID = Site.SiteID;
+                    _isBuildingAvailable = true;
                 }
                 else
                 {
+                    ReportsPageViewModel.IncidentReporting.BuildingID = 0;
+                    ReportsPageViewModel.IncidentReporting.RegionID = 0;
+                    _isBuildingAvailable = false;
+                }
+
+                if (!_isBackPressed)
+                {
+                    if (string.IsNullOrEmpty(AddressText?.Trim()) && !_isBuildingAvailable)
+                    {
+                        await Alert.ShowAlertAsync("Incident Location", "Please enter the location and continue.", "OK");
+                        LocationPage.IsDisableNext = false;
+                        return;
+                    }
+
+                    if (string.IsNullOrEmpty(StreetNameText?.Trim()) && !_isBuildingAvailable)
+                    {
+                        await Alert.ShowAlertAsync("Incident Location", "Please enter the street and continue.", "OK");
+                        LocationPage.IsDisableNext = false;
+                        return;
+                    }
+
+                    if (string.IsNullOrEmpty(TownText?.Trim()) && !_isBuildingAvailable)
+                    {
+                        await Alert.ShowAlertAsync("Incident Location", "Please enter the town and continue.", "OK");
+                        LocationPage.IsDisableNext = false;
+                        return;
+                    }
+
+                    if (string.IsNullOrEmpty(Country?.CountryCode) && !_isBuildingAvailable)
+                    {
+                        await Alert.ShowAlertAsync("Incident Location", "Please choose the country and continue.", "OK");
+                        LocationPage.IsDisableNext = false;
+                        return;
+                    }
+
                     if (string.IsNullOrEmpty(IncidentDesc?.Trim()))
                     {
-                        IsLocationInProgress = true;
+                        await Alert.ShowAlertAsync("Incident Location", "Please enter the incident description and continue.", "OK");
+                        LocationPage.IsDisableNext = false;
+                        return;
+                    }
+                }
+                else
+                {
+                    // On back without a building, a missing postcode also marks the step in progress,
+                    // though Next does not require it, as does a missing description. With a building,
+                    // only the description counts.
+                    if (!_isBuildingAvailable)
+                    {
+                        if (string.IsNullOrEmpty(AddressText?.Trim()) || string.IsNullOrEmpty(StreetNameText?.Trim()) || string.IsNullOrEmpty(TownText?.Trim()) || string.IsNullOrEmpty(Country?.CountryCode) || string.IsNullOrEmpty(PostCodeText?.Trim()) || string.IsNullOrEmpty(IncidentDesc?.Trim()))
+                        {
+                            IsLocationInProgress = true;
+                        } 
                     }
                     else
                     {
-                        IsLocationInProgress = false;
+                        if (string.IsNullOrEmpty(IncidentDesc?.Trim()))
+                        {
+                            IsLocationInProgress = true;
+                        }
+                        else
+                        {
+                            IsLocationInProgress = false;
+                        }
                     }
                 }
+
+                // Writes the trimmed values even when fields are empty, so cleared fields are stored
+                // as empty or null.
+                ReportsPageViewModel.IncidentReporting.CountryCode = Country?.CountryCode;
+                ReportsPageViewModel.IncidentReporting.IncidentDesc = IncidentDesc?.Trim();
+                ReportsPageViewModel.IncidentReporting.IncidentLocation = AddressText?.Trim();
+                ReportsPageViewModel.IncidentReporting.PostCode = PostCodeText?.Trim();
+                ReportsPageViewModel.IncidentReporting.Street = StreetNameText?.Trim();
+                ReportsPageViewModel.IncidentReporting.Town = TownText?.Trim();
+
+                IMUtil.UpdateIncident(ReportsPageViewModel.IncidentReporting);
+
+                if (LocationPage.IsDisableNext)
+                    MainMasterDetailPage.PushPageAction?.Invoke(new PhotoDetailsPage());
+                else
+                    MainMasterDetailPage.PopPageAction?.Invoke();
+
+                // Both flags are reset after navigating, so a later save starts from a Next-style
+                // validation.
+                IsChanged = false;
+                _isBackPressed = false;
             }
-
-            // Writes the trimmed values even when fields are empty, so cleared fields are stored
-            // as empty or null.
-            ReportsPageViewModel.IncidentReporting.CountryCode = Country?.CountryCode;
-            ReportsPageViewModel.IncidentReporting.IncidentDesc = IncidentDesc?.Trim();
-            ReportsPageViewModel.IncidentReporting.IncidentLocation = AddressText?.Trim();
-            ReportsPageViewModel.IncidentReporting.PostCode = PostCodeText?.Trim();
-            ReportsPageViewModel.IncidentReporting.Street = StreetNameText?.Trim();
-            ReportsPageViewModel.IncidentReporting.Town = TownText?.Trim();
-
-            IMUtil.UpdateIncident(ReportsPageViewModel.IncidentReporting);
-
-            if (LocationPage.IsDisableNext)
-                MainMasterDetailPage.PushPageAction?.Invoke(new PhotoDetailsPage());
-            else
-                MainMasterDetailPage.PopPageAction?.Invoke();
-
-            // Both flags are reset after navigating, so a later save starts from a Next-style
-            // validation.
-            IsChanged = false;
-            _isBackPressed = false;
+            catch (Exception ex)
+            {
+                Logger.LogException("LocationPageViewModel", nameof(UpdateDatabase), ex.Message, ex, ex.StackTrace, true, false);
+                LocationPage.IsDisableNext = false;
+            }
         }
 
         /// <summary>

@@ -166,7 +166,7 @@ namespace IncidentManager.ViewModels
 
                 var loginResponse = await AccountService.MobileLoginAsync(login);
                 // Login success alone is not enough; GetLoggedInUserAsync must also succeed. If it
-                // fails, nothing is shown and the user stays on the page with no message.
+                // fails, the user stays on the page with a message.
                 if (loginResponse.Success)
                 {
                     var userResponse = await AccountService.GetLoggedInUserAsync(login);
@@ -185,6 +185,12 @@ namespace IncidentManager.ViewModels
                             Directory.CreateDirectory(AppSettings.PicturesPath);
                         }
                         Xamarin.Forms.Application.Current.MainPage = new MainMasterDetailPage();
+                    }
+                    else
+                    {
+                        MsgColor = Color.FromHex("#FF2635");
+                        MsgText = "Cannot sign in at this time";
+                        IsMsgVisible = true;
                     }
                 }
                 else

@@ -98,9 +98,9 @@ namespace IncidentManager.ViewModels
             PhotoCommand = new Command(OnPhotoTapped);
             NextCommand = new Command(OnNextTapped);
             BackCommand = new Command(OnBackTapped);
-            GetPhotoCountAction += PhotoCount;
-            // UpdateData is reset so only this instance's save handler runs. GetPhotoCountAction,
-            // by contrast, gains one more subscriber with each new instance.
+            GetPhotoCountAction = PhotoCount;
+            // UpdateData is reset so only this instance's save handler runs, as GetPhotoCountAction
+            // holds only this instance's count.
             if(UpdateData != null)
             {
                 UpdateData = null;
@@ -120,52 +120,59 @@ namespace IncidentManager.ViewModels
 
         private async void UpdateDatabase()
         {
-            
-            if (!_isBackPressed)
+            try
             {
-                // On Next, both fields are required. IsDisableNext is reset so the button works
-                // again after the alert.
-                if (string.IsNullOrEmpty(InjuriesSustained?.Trim()))
+                if (!_isBackPressed)
                 {
-                    await Alert.ShowAlertAsync("Injuries and First Aid", "Please enter the injuries sustained field and continue.", "OK");
-                    PhotoDetailsPage.IsDisableNext = false;
-                    return;
-                }
-                if (string.IsNullOrEmpty(FirstAidTreatment?.Trim()))
-                {
-                    await Alert.ShowAlertAsync("Injuries and First Aid", "Please enter the first aid/treatment field and continue.", "OK");
-                    PhotoDetailsPage.IsDisableNext = false;
-                    return;
-                }
-            }
-            else
-            {
-                // On Back, the text is saved even when incomplete, and IsInjuryInProgress records
-                // whether either field is blank.
-                if(string.IsNullOrEmpty(InjuriesSustained?.Trim()) || string.IsNullOrEmpty(FirstAidTreatment?.Trim()))
-                {
-                    IsInjuryInProgress = true;
+                    // On Next, both fields are required. IsDisableNext is reset so the button works
+                    // again after the alert.
+                    if (string.IsNullOrEmpty(InjuriesSustained?.Trim()))
+                    {
+                        await Alert.ShowAlertAsync("Injuries and First Aid", "Please enter the injuries sustained field and continue.", "OK");
+                        PhotoDetailsPage.IsDisableNext = false;
+                        return;
+                    }
+                    if (string.IsNullOrEmpty(FirstAidTreatment?.Trim()))
+                    {
+                        await Alert.ShowAlertAsync("Injuries and First Aid", "Please enter the first aid/treatment field and continue.", "OK");
+                        PhotoDetailsPage.IsDisableNext = false;
+                        return;
+                    }
                 }
                 else
                 {
-                    IsInjuryInProgress = false;
+                    // On Back, the text is saved even when incomplete, and IsInjuryInProgress records
+                    // whether either field is blank.
+                    if(string.IsNullOrEmpty(InjuriesSustained?.Trim()) || string.IsNullOrEmpty(FirstAidTreatment?.Trim()))
+                    {
+                        IsInjuryInProgress = true;
+                    }
+                    else
+                    {
+                        IsInjuryInProgress = false;
+                    }
                 }
-            }
 
-            ReportsPageViewModel.IncidentReporting.FirstAidTreatment = FirstAidTreatment?.Trim();
-            ReportsPageViewModel.IncidentReporting.InjuriesSustained = InjuriesSustained?.Trim();
-            IMUtil.UpdateIncident(ReportsPageViewModel.IncidentReporting);
-            // IsDisableNext is set only by OnNextTapped. When it is true the flow moves on to
-            // witnesses; otherwise this was a Back and the page is popped.
-            if (PhotoDetailsPage.IsDisableNext)
-            {
-                MainMasterDetailPage.PushPageAction?.Invoke(new WitnessPage());
+                ReportsPageViewModel.IncidentReporting.FirstAidTreatment = FirstAidTreatment?.Trim();
+                ReportsPageViewModel.IncidentReporting.InjuriesSustained = InjuriesSustained?.Trim();
+                IMUtil.UpdateIncident(ReportsPageViewModel.IncidentReporting);
+                // IsDisableNext is set only by OnNextTapped. When it is true the flow moves on to
+                // witnesses; otherwise this was a Back and the page is popped.
+                if (PhotoDetailsPage.IsDisableNext)
+                {
+                    MainMasterDetailPage.PushPageAction?.Invoke(new WitnessPage());
+                }
+                else
+                {
+                    MainMasterDetailPage.PopPageAction?.Invoke();
+                }
+                IsChanged = false;
             }
-            else
+            catch (Exception ex)
             {
-                MainMasterDetailPage.PopPageAction?.Invoke();
+                Logger.LogException(GetType().Name, nameof(UpdateDatabase), ex.Message, ex, ex.StackTrace, true, false);
+                PhotoDetailsPage.IsDisableNext = false;
             }
-            IsChanged = false;
         }
 
         private void PhotoCount()

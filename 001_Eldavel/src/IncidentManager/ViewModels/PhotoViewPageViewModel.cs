@@ -103,10 +103,12 @@ namespace IncidentManager.ViewModels
                 // On Android the file system result is used as a stream; on other platforms it is
                 // used as a file path string.
                 var stream = pictureData as System.IO.Stream;
-                // Rewinds the returned stream before the image source reads it; a stream left at
-                // its end would yield an empty image.
+                // Rewinds the returned stream and keeps its bytes; each load of the image reads a
+                // fresh stream over them, as the image source disposes the one it read.
                 stream.Position = 0;
-                Image = ImageSource.FromStream(() => stream);
+                var bytes = new System.IO.MemoryStream();
+                stream.CopyTo(bytes);
+                Image = ImageSource.FromStream(() => new System.IO.MemoryStream(bytes.ToArray()));
             }
             else
             {
