@@ -135,6 +135,11 @@ namespace IncidentManager.Tests
                 Assert.Equal(2, headers.Count);
                 Assert.DoesNotContain("(flash)", headers[0]);
                 Assert.Matches(@"\(flash\) #B2FF0000$", headers[1]);
+
+                // The flash ends after half a second.
+                System.Threading.Thread.Sleep(700);
+                phone.Settle();
+                Assert.DoesNotContain(phone.Screen(), l => l.Contains("(flash)"));
             }
         }
     }

@@ -31,11 +31,12 @@ namespace IncidentManager.Droid.CustomRenderers
             // stays visible.
             _cellCore.SetBackgroundColor(Color.FromRgba(Color.Red.R, Color.Red.G, Color.Red.B, 0.7).ToAndroid());
 
-            // Runs the reset in a task so the handler returns at once and the flash lasts 500 ms.
+            // Runs the reset in a task so the handler returns at once and the flash lasts 500 ms;
+            // the view itself is only touched on the main thread.
             Task.Run(async () => {
                 await Task.Delay(500);
 
-                _cellCore.SetBackgroundColor(Color.Transparent.ToAndroid());
+                Device.BeginInvokeOnMainThread(() => _cellCore.SetBackgroundColor(Color.Transparent.ToAndroid()));
             });
         }
     }
